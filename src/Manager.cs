@@ -263,6 +263,7 @@ public class Manager : MonoBehaviour
             Create.rangeCard.Clear();
             Create.Cards.Clear();
             Create.RangeCard();
+            UpdateUI();
         }
     }
     /// <summary>
