@@ -267,11 +267,11 @@ public class Manager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Starts a fight only when all eight slots are filled.
+    /// Starts a fight only when all eight slots are filled and no fight is running.
     /// </summary>
     public void Fighting()//开始战斗
     {
-        if (FightList.Count == 8)
+        if (FightList.Count == 8 && !isFight)
         {
             PlayerData.posion = 0; EnemyData.posion = 0;
             PlayerData.defense = 0; EnemyData.defense = 0;

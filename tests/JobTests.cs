@@ -90,6 +90,9 @@ public class JobTests : BattleTest
         Assert.Equal(0, manager.EnemyData.defense);
         Assert.Equal(manager.ECList1.cards, EnemyCards());
         Assert.Equal(manager.EFList1.Select(c => c.GetComponent<CardDisplay>().isPrepare), manager.EnemyFightList.Select(c => c.GetComponent<CardDisplay>().isPrepare));
+
+        Game.Run("fight");
+        Assert.Equal(manager.ECList1.cards, EnemyCards());
     }
 
     [Fact]
