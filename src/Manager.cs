@@ -35,8 +35,8 @@ public class Manager : MonoBehaviour
     public List<GameObject> EFList3 = new List<GameObject>();
 
     public bool isFight = false;//开始战斗
-    private float time1;//轮次计时器
-    private float time2;//轮次计时器
+    private float lastRoundTime;//轮次计时器
+    private float currentTime;//轮次计时器
     public float intervalTime;//轮次间隔
     public int round1;//轮次
     void Start()
@@ -50,7 +50,7 @@ public class Manager : MonoBehaviour
         PlayerData.defense = 0;
         EnemyData.defense = 0;
         UpdateUI();
-        time1 = Time.time;
+        lastRoundTime = Time.time;
     }
 
     /// <summary>
@@ -73,12 +73,12 @@ public class Manager : MonoBehaviour
             panl.SetActive(true);
             Time.timeScale = 0.0f;
         }
-        time2 = Time.time;
+        currentTime = Time.time;
         // One turn resolves every intervalTime seconds while isFight is set.
-        if (isFight && time2 - time1 > intervalTime)
+        if (isFight && currentTime - lastRoundTime > intervalTime)
         {
             Fight();
-            time1 = time2;
+            lastRoundTime = currentTime;
         }
     }
     /// <summary>
