@@ -315,9 +315,9 @@ public class Manager : MonoBehaviour
             // two prepare slots and one acting slot.
             for (int i = CardList.cards[id].round; i > 1; i--)
             {
-                GameObject newCard1 = Instantiate(PrepareCard, FightPool);
-                newCard1.GetComponent<CardDisplay>().card = CardList.cards[id];
-                FightList.Add(newCard1);
+                GameObject newPrepareCard = Instantiate(PrepareCard, FightPool);
+                newPrepareCard.GetComponent<CardDisplay>().card = CardList.cards[id];
+                FightList.Add(newPrepareCard);
             }
             GameObject newCard = Instantiate(FightCard, FightPool);
             newCard.GetComponent<CardDisplay>().card = CardList.cards[id];
@@ -454,9 +454,9 @@ public class Manager : MonoBehaviour
             {
                 for(int i = EnemyCardList.cards[num].round; i > 1; i--)
                 {
-                    GameObject newCard1 = Instantiate(PrepareCard);
-                    newCard1.GetComponent<CardDisplay>().card = EnemyCardList.cards[num];
-                    EnemyFightList.Add(newCard1);
+                    GameObject newPrepareCard = Instantiate(PrepareCard);
+                    newPrepareCard.GetComponent<CardDisplay>().card = EnemyCardList.cards[num];
+                    EnemyFightList.Add(newPrepareCard);
                 }
                 GameObject newCard = Instantiate(FightCard);
                 newCard.GetComponent<CardDisplay>().card = EnemyCardList.cards[num];
@@ -475,9 +475,9 @@ public class Manager : MonoBehaviour
         {
             if (EFList[i].GetComponent<CardDisplay>().isPrepare == true)
             {
-                GameObject newCard1 = Instantiate(PrepareCard);
-                newCard1.GetComponent<CardDisplay>().card = ECList.cards[i];
-                EnemyFightList.Add(newCard1);
+                GameObject newPrepareCard = Instantiate(PrepareCard);
+                newPrepareCard.GetComponent<CardDisplay>().card = ECList.cards[i];
+                EnemyFightList.Add(newPrepareCard);
             }
             else
             {
