@@ -384,9 +384,9 @@ public class Manager : MonoBehaviour
         // interrupted.
         EnemyData.isInterrupt = false;
         //对方UI
-        GameObject tt = Instantiate(testObject, PlayerHealthText.transform);
-        tt.transform.DOMove(EnemyHealthText.transform.position, 1.0f);
-        Destroy(tt, 1.1f);
+        GameObject attackObject = Instantiate(testObject, PlayerHealthText.transform);
+        attackObject.transform.DOMove(EnemyHealthText.transform.position, 1.0f);
+        Destroy(attackObject, 1.1f);
     }
     public void EnemyUseCard(GameObject card)//敌方使用卡牌
     {
@@ -427,9 +427,9 @@ public class Manager : MonoBehaviour
 
         PlayerData.isInterrupt = false;
         //玩家UI
-        GameObject tt = Instantiate(testObject, EnemyHealthText.transform);
-        tt.transform.DOMove(PlayerHealthText.transform.position, 1.0f);
-        Destroy(tt, 1.1f);
+        GameObject attackObject = Instantiate(testObject, EnemyHealthText.transform);
+        attackObject.transform.DOMove(PlayerHealthText.transform.position, 1.0f);
+        Destroy(attackObject, 1.1f);
     }
     public void UpdateUI()//UI更新
     {
@@ -498,9 +498,9 @@ public class Manager : MonoBehaviour
     }
     public void AttackAnim()//攻击动画
     {
-        GameObject tt= Instantiate(testObject, PlayerHealthText.transform);
-        tt.transform.DOMove(EnemyHealthText.transform.position, 1.0f);
-        Destroy(tt, 1.1f);
+        GameObject attackObject = Instantiate(testObject, PlayerHealthText.transform);
+        attackObject.transform.DOMove(EnemyHealthText.transform.position, 1.0f);
+        Destroy(attackObject, 1.1f);
     }
 
 }
