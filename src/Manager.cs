@@ -277,7 +277,7 @@ public class Manager : MonoBehaviour
             PlayerData.defense = 0; EnemyData.defense = 0;
             // Enemy deck follows remaining health: above three quarters uses set 1, above half set
             // 2, otherwise set 3; with max 100, health 80 gives set 1 and 60 gives set 2.
-            if (EnemyData.currentHealth > ((EnemyData.maxHealth) * 3 / 4))
+            if (EnemyData.currentHealth > (EnemyData.maxHealth * 3 / 4))
             {
                 ECList.cards.Clear();
                 ECList1.cards.ForEach(i => ECList.cards.Add(i));
@@ -286,7 +286,7 @@ public class Manager : MonoBehaviour
                 EFList = EFList1;
                 CreatEnemyList();
             }
-            else if (EnemyData.currentHealth > ((EnemyData.maxHealth) / 2))
+            else if (EnemyData.currentHealth > (EnemyData.maxHealth / 2))
             {
                 ECList.cards.Clear();
                 ECList2.cards.ForEach(i => ECList.cards.Add(i));
